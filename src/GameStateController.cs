@@ -16,6 +16,10 @@ public class GameStateController : MonoBehaviour {
         dialogController = FindObjectOfType<DialogController>();
     }
 
+    void Start() {
+        OnStart();
+    }
+
     public void OnStart() {
         NativeHandler.EnableTestMode(gameObject);
         ChangeState(State.PAUSED);

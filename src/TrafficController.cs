@@ -121,7 +121,7 @@ public class TrafficController : MonoBehaviour {
     }
 
     void RemoveVehicles() {
-        for (int i = 0; i < activeVehicles.Count; i++) {
+        for (int i = activeVehicles.Count - 1; i >= 0; i--) {
             if (Vector3.Distance(player.transform.position, activeVehicles[i].transform.position) > radiusRemoving) {
                 RemoveVehicle(activeVehicles[i]);
             }
@@ -153,11 +153,11 @@ public class TrafficController : MonoBehaviour {
         }
     }
 
-    public void Pause() {
+    public void OnPause() {
         isPaused = true;
     }
 
-    public void Resume() {
+    public void OnResume() {
         isPaused = false;
     }
 

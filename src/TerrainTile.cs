@@ -1,0 +1,6 @@
+using SWS;
+using UnityEngine;
+
+public class TerrainTile : MonoBehaviour {
+    public PathManager path;
+}
