@@ -15,10 +15,6 @@ namespace SWS {
         public float speed = 5;
         bool moving;
 
-        void Start() {
-            if (onStart) StartMove();
-        }
-
         public void StartMove() {
             currentPoint = startPoint;
             transform.position = pathContainer.waypoints[startPoint].position;
